@@ -1,5 +1,4 @@
 using BepInEx.Configuration;
-using Jotunn.Managers;
 using UnityEngine;
 
 namespace LorsaVel.RadarLove;

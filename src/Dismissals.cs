@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using HarmonyLib;
-using Jotunn.Managers;
 using UnityEngine;
 
 namespace LorsaVel.RadarLove;

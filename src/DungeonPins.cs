@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using HarmonyLib;
-using Jotunn.Managers;
 using UnityEngine;
 
 namespace LorsaVel.RadarLove;
