@@ -370,7 +370,9 @@ public class Minimap : MonoBehaviour
     public List<SpriteData> m_icons = new();
     public List<LocationSpriteData> m_locationIcons = new();
     private readonly List<PinData> m_pins = new();
+#pragma warning disable CS0414 // read by the plug-in through reflection
     private bool m_hasGenerated;
+#pragma warning restore CS0414
 
     private void Awake() => instance = this;
 
