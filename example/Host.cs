@@ -167,9 +167,17 @@ public class Host
         var go = new GameObject(prefab + "(Clone)");
         go.SetActive(false);
         go.transform.position = pos;
-        go.AddComponent<SphereCollider>().radius = 1f;
-        if (kind != "location" && kind != "dungeon")
+        // A location's collider sits on a child mesh without a network view, as in the game's prefabs.
+        GameObject body = go;
+        if (kind == "location" || kind == "dungeon")
+        {
+            body = new GameObject("Mesh");
+            body.transform.parent = go.transform;
+            body.transform.position = pos;
+        }
+        else
             go.AddComponent<ZNetView>();
+        body.AddComponent<SphereCollider>().radius = 1f;
         switch (kind)
         {
             case "rock":
@@ -253,7 +261,8 @@ public class Host
     private void Look(Vector3 pos)
     {
         GameObject target = Nearest(pos, go => true);
-        _player.m_hovering = target;
+        // As the game does, the hover object is the one holding the collider the crosshair meets.
+        _player.m_hovering = target ? target.GetComponentsInChildren<Collider>()[0].gameObject : null;
         _player.m_hoveringCreature = target ? target.GetComponent<Character>() : null;
         if (target)
             _camera.transform.forward = (target.transform.position - _camera.transform.position).normalized;

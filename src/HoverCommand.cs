@@ -116,9 +116,10 @@ namespace LorsaVel.RadarLove
 
             // The hit lands on a child collider — report the root the prefab is named for.
             ZNetView netView = go.GetComponentInParent<ZNetView>();
-            // Without a ZNetView the hit object itself is used, so a location hit reports the
-            // collider's own object name.
-            GameObject root = netView ? netView.gameObject : go;
+            // Without a ZNetView a location hit reports the location's own object, and anything
+            // else the hit object itself.
+            Location location = go.GetComponentInParent<Location>();
+            GameObject root = netView ? netView.gameObject : location ? location.gameObject : go;
             // A root already reported through the hover object, the creature or the ray is
             // skipped.
             if (!seen.Add(root))

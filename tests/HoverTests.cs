@@ -18,6 +18,10 @@ namespace LorsaVel.RadarLove.Tests
             Assert.Contains("  Destructible: blunt Normal, slash Normal, pierce Normal, chop Normal, pickaxe Normal, tool tier 0", said);
             Assert.Contains("Standing in location: Runestone_Meadows", said);
 
+            // A location's collider sits on a child without a network view; the location is named.
+            said = Run("spawn location Crypt2 30 0", "look 30 0", "console radar_hover");
+            Assert.Contains("  Custom Pins: Crypt2=", said);
+
             Object.Destroy(Player.m_localPlayer.gameObject);
             Assert.Contains("radar_hover: no player.", Run("console radar_hover"));
         }
