@@ -1,6 +1,4 @@
 using System.Linq;
-using BepInEx;
-using Jotunn.Utils;
 using UnityEngine;
 
 namespace LorsaVel.RadarLove

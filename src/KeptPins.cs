@@ -290,7 +290,7 @@ namespace LorsaVel.RadarLove
                     kept.Label)));
         }
 
-        private static readonly System.Reflection.MethodInfo TakeInput =
+        private static readonly MethodInfo TakeInput =
             AccessTools.Method(typeof(Player), "TakeInput");
     }
 }

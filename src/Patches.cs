@@ -1,5 +1,4 @@
 using HarmonyLib;
-using Jotunn.Utils;
 using UnityEngine;
 
 namespace LorsaVel.RadarLove

@@ -1,10 +1,7 @@
 using BepInEx;
-using BepInEx.Configuration;
 using BepInEx.Logging;
 using HarmonyLib;
-using Jotunn;
 using Jotunn.Utils;
-using UnityEngine;
 
 namespace LorsaVel.RadarLove
 {
