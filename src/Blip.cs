@@ -32,8 +32,8 @@ namespace LorsaVel.RadarLove
         public bool Crossed;
 
         /// <summary>
-        /// Where this thing is - an aggregation key, not a dismissal key; dismissals use
-        /// Dismissals.SpotOf instead.
+        /// Where this thing is, as kind@x,z: the key its dismissal, cross and kept pin are
+        /// stored under. Set once by Dismissals.SpotOf.
         /// </summary>
         public string Spot;
 

@@ -152,10 +152,9 @@ internal static class DungeonPins
                 if (pin.m_name.Length == 0 || !IsDungeonName(record, pin.m_name))
                     continue;
                 int bar = record.IndexOf('|');
-                string item = bar < 0
+                iconItem = bar < 0
                     ? Catalog.AllDungeons.First(e => e.Names.Any(t => Radar.Localize(t) == pin.m_name)).IconItem ?? ""
                     : record.Substring(0, bar);
-                iconItem = item;
                 name = pin.m_name;
                 spot = pin.m_pos;
                 player.m_customData[key] = Record(iconItem, spot, name);

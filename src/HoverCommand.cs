@@ -226,19 +226,19 @@ namespace LorsaVel.RadarLove
             // Only one step is followed: the spawned prefab's own spawn-on-destroy is not read.
             if (destructible && destructible.m_spawnWhenDestroyed)
             {
-                GameObject thing = destructible.m_spawnWhenDestroyed;
+                GameObject spawned = destructible.m_spawnWhenDestroyed;
                 // Read from the prefab asset itself, without instantiating it.
-                if (thing.GetComponent<MineRock5>())
+                if (spawned.GetComponent<MineRock5>())
                 {
-                    IterateDropTable(thing.GetComponent<MineRock5>().m_dropItems, names);
+                    IterateDropTable(spawned.GetComponent<MineRock5>().m_dropItems, names);
                 }
-                if (thing.GetComponent<MineRock>())
+                if (spawned.GetComponent<MineRock>())
                 {
-                    IterateDropTable(thing.GetComponent<MineRock>().m_dropItems, names);
+                    IterateDropTable(spawned.GetComponent<MineRock>().m_dropItems, names);
                 }
-                if (thing.GetComponent<DropOnDestroyed>())
+                if (spawned.GetComponent<DropOnDestroyed>())
                 {
-                    IterateDropTable(thing.GetComponent<DropOnDestroyed>().m_dropWhenDestroyed, names);
+                    IterateDropTable(spawned.GetComponent<DropOnDestroyed>().m_dropWhenDestroyed, names);
                 }
             }
             return names;

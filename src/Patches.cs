@@ -72,9 +72,6 @@ namespace LorsaVel.RadarLove
     [HarmonyPatch(typeof(MineRock), "Start")]
     internal static class MineRockStartPatch
     {
-        /// <summary>
-        /// Hooked on Start rather than Awake.
-        /// </summary>
         private static void Postfix(MineRock __instance) =>
             Radar.AddOre(__instance, __instance.m_dropItems);
     }
